@@ -1,0 +1,42 @@
+using System;
+using Resto.Front.Api;
+using Serilog.Core;
+using Serilog.Events;
+
+namespace Plugin.LogEventSinks
+{
+    public class IikoSink : ILogEventSink
+    {
+        private readonly IFormatProvider _formatProvider;
+
+        public IikoSink(IFormatProvider formatProvider)
+        {
+            _formatProvider = formatProvider;
+        }
+
+        /// <summary>
+        /// Maps Serilog levels onto the till log. Debug, Verbose, Warning and Fatal all go to Warn.
+        /// </summary>
+        public void Emit(LogEvent logEvent)
+        {
+            var message = logEvent.RenderMessage(_formatProvider);
+            // The exception is only passed along for Error events; at other levels it is dropped.
+            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            {
+                PluginContext.Log.Error(message, logEvent.Exception);
+            }
+            else if (logEvent.Level == LogEventLevel.Error)
+            {
+                PluginContext.Log.Error(message);
+            }
+            else if (logEvent.Level == LogEventLevel.Information)
+            {
+                PluginContext.Log.Info(message);
+            }
+            else
+            {
+                PluginContext.Log.Warn(message);
+            }
+        }
+    }
+}
