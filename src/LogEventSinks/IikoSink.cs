@@ -15,17 +15,18 @@ namespace Plugin.LogEventSinks
         }
 
         /// <summary>
-        /// Maps Serilog levels onto the till log. Debug, Verbose, Warning and Fatal all go to Warn.
+        /// Maps Serilog levels onto the till log. Debug, Verbose and Warning go to Warn; Fatal
+        /// goes as Error.
         /// </summary>
         public void Emit(LogEvent logEvent)
         {
             var message = logEvent.RenderMessage(_formatProvider);
-            // The exception is only passed along for Error events; at other levels it is dropped.
-            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            // The exception is only passed along for Error and Fatal events; at other levels it is dropped.
+            if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
             {
                 PluginContext.Log.Error(message, logEvent.Exception);
             }
-            else if (logEvent.Level == LogEventLevel.Error)
+            else if (logEvent.Level >= LogEventLevel.Error)
             {
                 PluginContext.Log.Error(message);
             }
